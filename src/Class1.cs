@@ -265,9 +265,9 @@ namespace FenleLin.Helper
             string tempStr = "";
             for (int i = 0; i < str.Length - 1; i++)
                 tempStr += str[i] + split;
-            // The separator is also appended after the last item, so {"a","b"} with "," gives
-            // "a,b,". An empty array throws at str[-1].
-            tempStr += str[str.Length - 1] + split;
+            // The last item gets no separator, so {"a","b"} with "," gives "a,b". An empty array
+            // throws at str[-1].
+            tempStr += str[str.Length - 1];
             return tempStr;
         }
     }
