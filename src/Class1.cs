@@ -256,7 +256,7 @@ namespace FenleLin.Helper
             // a trailing '>' or quote; those are stripped below. With no match the result is "".
             Regex reg = new Regex(@"charset\s*=\s*(?:""(?<1>[^""]*)""|(?<1>\S+))", RegexOptions.IgnoreCase | RegexOptions.Compiled);
             Match mc = reg.Match(inputString);
-            return mc.Groups[1].Value.Replace("\"", "").Replace(">", "").ToUpper();
+            return mc.Groups[1].Value.Replace("\"", "").Replace("'", "").Replace(">", "").ToUpper();
         }
 
         // 把字符串数组转换为 split 分割的字符串
@@ -385,8 +385,8 @@ namespace FenleLin.Helper
 
         /// <summary>
         /// FormatType 0 keeps text as read, 1 upper-cases it, and any other value lower-cases it.
-        /// Empty values are skipped, so a child like &lt;url&gt;&lt;/url&gt; adds nothing to the
-        /// list.
+        /// Empty values and comments are skipped, so a child like &lt;url&gt;&lt;/url&gt; adds
+        /// nothing to the list.
         /// </summary>
         public ArrayList getNodeTextList(string xpath, int FormatType)
         {
@@ -396,7 +396,7 @@ namespace FenleLin.Helper
             XmlNodeReader reader = new XmlNodeReader(xn);
 
             while (reader.Read())
-                if (reader.Value != "")
+                if (reader.Value != "" && reader.NodeType != XmlNodeType.Comment)
                     if (FormatType == 0)
                         NodeTextList.Add(reader.Value);
                     else if (FormatType == 1)

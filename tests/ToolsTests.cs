@@ -41,6 +41,7 @@ public class ToolsTests
     {
         Assert.Equal("GB2312", Tools.GetEncoding("<meta content=\"text/html; charset=gb2312\">"));
         Assert.Equal("UTF-8", Tools.GetEncoding("<meta charset=\"utf-8\">"));
+        Assert.Equal("GB2312", Tools.GetEncoding("<meta content='text/html; charset=gb2312'>"));
         Assert.Equal("", Tools.GetEncoding("<meta content=\"text/html\">"));
     }
 
