@@ -61,7 +61,7 @@ public class XMLConsoleTests
         XMLConsole doc = Load("<root><list><old /></list></root>");
         doc.setNodeTextList("root/list", "url", new ArrayList { "a&b", "", "Cd" });
         Assert.Equal("<url>a&amp;b</url><url></url><url>Cd</url>", doc.getNodeXml("root/list"));
-        doc.setNodeXml("root/list", "<url>a&amp;b</url><!-- <url>old</url> --><url>Cd</url>");
+        doc.setNodeXml("root/list", doc.getNodeXml("root/list") + "<!-- <url>old</url> -->");
         Assert.Equal(new ArrayList { "a&b", "Cd" }, doc.getNodeTextList("root/list"));
         Assert.Equal(new ArrayList { "A&B", "CD" }, doc.getNodeTextList("root/list", 1));
         Assert.Equal(new ArrayList { "a&b", "cd" }, doc.getNodeTextList("root/list", 2));
