@@ -67,7 +67,7 @@ public class ToolsTests
             TextBox box = form.Controls.OfType<TextBox>().First();
             shown = box.Text;
             box.Text = p_Answer;
-            ((Button)form.AcceptButton).PerformClick();
+            form.AcceptButton.PerformClick();
         };
         timer.Start();
         string result = p_Show();
